@@ -1,0 +1,10 @@
+namespace PrtpIF
+{
+    internal  enum BuilderType
+    {
+        /// <summary>ビュープレイリスト</summary>
+        PlayList,
+        /// <summary>ビューフレームカット</summary>
+        FrameCutter
+    }
+}
