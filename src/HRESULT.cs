@@ -48,6 +48,10 @@ namespace PrtpIF
 
 		public void Write()
 		{
+			if (Environment.OSVersion.Platform != PlatformID.Win32NT)
+			{
+				return;
+			}
 			IntPtr ppinfo = IntPtr.Zero;
 			IntPtr p = IntPtr.Zero;
 

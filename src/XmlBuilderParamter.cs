@@ -18,7 +18,8 @@ namespace PrtpIF
             string lang,
             MakeType  makeType,
             OrderType orderType,
-            DurationType durationType
+            DurationType durationType,
+            int duration
             )
         {
             m_materialList = materialList;
@@ -29,6 +30,7 @@ namespace PrtpIF
             m_makeType = makeType;
             m_OrderType = orderType;
             m_durationType = durationType;
+            m_Duration = duration;
         }
         
         private string[]  m_materialList;
