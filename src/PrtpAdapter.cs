@@ -35,9 +35,7 @@ namespace PrtpIF
 		private int m_hr = HRESULT.S_OK;
 		private int m_duration = -1;
 		private string m_prtpPath = null;
-		private IMoudleLauncher m_running = null;
-		private volatile bool m_canceled = false;
-		private volatile bool m_failed = false;
+		private MakeState m_make = null;
 		#endregion fields
 
 		#region property
@@ -130,22 +128,37 @@ namespace PrtpIF
 
 		#region Make
 		/// <summary>
+		/// 1回の制作の状態。前の制作の残りの通知が次の制作に混ざらないよう制作ごとに持つ
+		/// </summary>
+		private class MakeState
+		{
+			public bool Canceled { get; set; }
+			public bool Failed { get; set; }
+			/// <summary>実行中のランチャー</summary>
+			public IMoudleLauncher Running { get; set; }
+			/// <summary>エラーかキャンセルで止めたか</summary>
+			public bool IsStopped
+			{
+				get { return Failed || Canceled; }
+			}
+		}
+
+		/// <summary>
 		/// 制作をワーカースレッドで始める
 		/// </summary>
 		public void MakeAsync(string[] list, string outputDir, int templateID, string bgmPath)
 		{
-			m_canceled = false;
-			m_failed = false;
-			m_running = null;
+			MakeState make = new MakeState();
+			m_make = make;
 			IPrtpTemplate template = (null == m_templateManager) ? null : m_templateManager.GetTemplate(templateID);
 			if (null == template)
 			{
-				RaiseError(0x00006001);
+				RaiseError(make, 0x00006001);
 				return;
 			}
 			if (String.IsNullOrEmpty(outputDir) || !Directory.Exists(outputDir))
 			{
-				RaiseError(0x00006002);
+				RaiseError(make, 0x00006002);
 				return;
 			}
 			string name = DateTime.Now.ToString("yyyyMMddHHmmss");
@@ -160,11 +173,11 @@ namespace PrtpIF
 			{
 				try
 				{
-					Make(list, templateID, param);
+					Make(make, list, templateID, param);
 				}
 				catch (Exception)
 				{
-					RaiseError((int)PrtpErrorKind.E_UNKNOWN);
+					RaiseError(make, (int)PrtpErrorKind.E_UNKNOWN);
 				}
 			}).Start();
 		}
@@ -174,8 +187,13 @@ namespace PrtpIF
 		/// </summary>
 		public void Cancel()
 		{
-			m_canceled = true;
-			IMoudleLauncher running = m_running;
+			MakeState make = m_make;
+			if (null == make)
+			{
+				return;
+			}
+			make.Canceled = true;
+			IMoudleLauncher running = make.Running;
 			if (null != running)
 			{
 				running.Cancel();
@@ -185,7 +203,7 @@ namespace PrtpIF
 		/// <summary>
 		/// PlayList.xml作成、PbeKicker、MiddleTranslator、FrameCutterの順に実行する
 		/// </summary>
-		private void Make(string[] list, int templateID, IXmlBuilderParamter param)
+		private void Make(MakeState make, string[] list, int templateID, IXmlBuilderParamter param)
 		{
 			Stream playList;
 			IXmlBuilder builder = XmlBuilderCenter.CreateBuilder(BuilderType.PlayList, param);
@@ -200,20 +218,20 @@ namespace PrtpIF
 			{
 				ProgressStart(this, EventArgs.Empty);
 			}
-			OnTick(this, new MakeTickEventArgs(0, watcher.TotalTime));
+			OnTick(make, new MakeTickEventArgs(0, watcher.TotalTime));
 
 			Stopwatch stage = Stopwatch.StartNew();
-			ILauncherResault result = Launch(LauncherEnum.PbeKicker, new LauncherParamter(String.Empty, param.Bgm, playList, watcher));
-			if (IsStopped)
+			ILauncherResault result = Launch(make, LauncherEnum.PbeKicker, new LauncherParamter(String.Empty, param.Bgm, playList, watcher));
+			if (make.IsStopped)
 			{
 				return;
 			}
 			ProgressDataStore.AddShakeData(list, stage.ElapsedMilliseconds, templateID);
 
 			stage.Restart();
-			result = Launch(LauncherEnum.MiddleTranslator,
+			result = Launch(make, LauncherEnum.MiddleTranslator,
 				new LauncherParamter(PrtpIFEnvironment.VMPPath, m_templateManager.GuidelinePath, PrtpIFEnvironment.PrtpPath, result.DrpXmlStream));
-			if (IsStopped)
+			if (make.IsStopped)
 			{
 				return;
 			}
@@ -222,8 +240,8 @@ namespace PrtpIF
 			if (result.IsBuildFramCutterXml)
 			{
 				stage.Restart();
-				Launch(LauncherEnum.FrameCutter, new LauncherParamter(String.Empty, PrtpIFEnvironment.FrameCutterXml, watcher));
-				if (IsStopped)
+				Launch(make, LauncherEnum.FrameCutter, new LauncherParamter(String.Empty, PrtpIFEnvironment.FrameCutterXml, watcher));
+				if (make.IsStopped)
 				{
 					return;
 				}
@@ -237,45 +255,46 @@ namespace PrtpIF
 			}
 		}
 
-		/// <summary>エラーかキャンセルで制作を止めたか</summary>
-		private bool IsStopped
-		{
-			get { return m_failed || m_canceled; }
-		}
-
 		/// <summary>
-		/// ランチャーを作り、ハンドラを設定して同期実行する
+		/// ランチャーを作り、この制作のハンドラを設定して同期実行する
 		/// </summary>
-		private ILauncherResault Launch(LauncherEnum kind, ILauncherParamter param)
+		private ILauncherResault Launch(MakeState make, LauncherEnum kind, ILauncherParamter param)
 		{
 			IMoudleLauncher launcher = MoudleLauncherFactory.Create(kind, param);
-			launcher.SetErrorHandler(OnMakeError);
-			launcher.SetTickHandler(OnTick);
-			launcher.SetStartHandler(OnMakeStart);
-			launcher.SetCompletedHandler(OnMakeCompleted);
-			m_running = launcher;
-			try
+			launcher.SetErrorHandler((sender, e) => OnMakeError(make, sender, e));
+			launcher.SetTickHandler((sender, e) => OnTick(make, e));
+			launcher.SetStartHandler((sender, e) =>
 			{
-				return launcher.Launch(true);
-			}
-			finally
+				if (!make.IsStopped && null != MakeStart)
+				{
+					MakeStart(sender, e);
+				}
+			});
+			launcher.SetCompletedHandler((sender, e) =>
 			{
-				m_running = null;
-			}
+				if (!make.IsStopped && null != MakeCompleted)
+				{
+					MakeCompleted(sender, e);
+				}
+			});
+			make.Running = launcher;
+			ILauncherResault result = launcher.Launch(true);
+			make.Running = null;
+			return result;
 		}
 		#endregion Make
 
-		#region ランチャーのイベント
+		#region 制作の通知
 		/// <summary>
 		/// 制作エラー。止めた後は何も通知しない
 		/// </summary>
-		private void OnMakeError(object sender, MakeErrorEventArgs e)
+		private void OnMakeError(MakeState make, object sender, MakeErrorEventArgs e)
 		{
-			if (IsStopped)
+			if (make.IsStopped)
 			{
 				return;
 			}
-			m_failed = true;
+			make.Failed = true;
 			if (null != MakeError)
 			{
 				MakeError(sender, e);
@@ -285,37 +304,21 @@ namespace PrtpIF
 		/// <summary>
 		/// アダプタ自身のエラーをMoudleLauncherBase.OnErrorと同じ手順で通知する
 		/// </summary>
-		private void RaiseError(int errorCode)
+		private void RaiseError(MakeState make, int errorCode)
 		{
 			MakeErrorEventArgs e = new MakeErrorEventArgs(errorCode);
 			e.WriteErrorInfo();
-			OnMakeError(this, e);
+			OnMakeError(make, this, e);
 		}
 
-		private void OnTick(object sender, MakeTickEventArgs e)
+		private void OnTick(MakeState make, MakeTickEventArgs e)
 		{
-			if (!IsStopped && null != TickEvent)
+			if (!make.IsStopped && null != TickEvent)
 			{
 				TickEvent(e.Elapse, e.Total);
 			}
 		}
-
-		private void OnMakeStart(object sender, MakeStartEventArgs e)
-		{
-			if (!IsStopped && null != MakeStart)
-			{
-				MakeStart(sender, e);
-			}
-		}
-
-		private void OnMakeCompleted(object sender, MakeCompletedEventArgs e)
-		{
-			if (!IsStopped && null != MakeCompleted)
-			{
-				MakeCompleted(sender, e);
-			}
-		}
-		#endregion ランチャーのイベント
+		#endregion 制作の通知
 
 		#region prtpとエディション
 		public void LoadPrtp(string prtp)
