@@ -266,7 +266,11 @@ namespace PrtpIF
                 }
                 targetData.Add(new XElement("Material", new XAttribute("type", element.Key), new XAttribute(PREDICT_TIME, (int)element.Value.Average())));
             }
-            _data.Save(ProgressDataStore.Instance.DataPath);
+            // 制作スレッド(ProgressDataStore.Add*)も同じファイルに書くので排他する
+            lock (ProgressDataStore.Instance)
+            {
+                _data.Save(ProgressDataStore.Instance.DataPath);
+            }
         }
 
         private void writeOut(Dictionary<IEnumerable<string>, int[][]> data, string filename)

@@ -244,7 +244,11 @@ namespace PrtpIF
             }
 
             Instance._storedData.Add(element);
-            Instance._storedData.Save(_self._dataPath);
+            // 解析スレッド(ProgressDataParser)も同じファイルに書くので排他する
+            lock (Instance)
+            {
+                Instance._storedData.Save(_self._dataPath);
+            }
         }
 
         /// <summary>
@@ -279,7 +283,11 @@ namespace PrtpIF
                     new XAttribute(COUNT_ATTRIBUTE, frames)));
 
             Instance._storedData.Add(element);
-            Instance._storedData.Save(_self._dataPath);
+            // 解析スレッド(ProgressDataParser)も同じファイルに書くので排他する
+            lock (Instance)
+            {
+                Instance._storedData.Save(_self._dataPath);
+            }
         }
 
         /// <summary>
@@ -311,7 +319,11 @@ namespace PrtpIF
                     new XAttribute(COUNT_ATTRIBUTE, group.Descendants().Count())));
             }
             Instance._storedData.Add(saveElement);
-            Instance._storedData.Save(_self._dataPath);
+            // 解析スレッド(ProgressDataParser)も同じファイルに書くので排他する
+            lock (Instance)
+            {
+                Instance._storedData.Save(_self._dataPath);
+            }
         }
 
         /// <summary>
