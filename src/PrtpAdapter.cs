@@ -1,6 +1,6 @@
 using System;
-using System.IO;
 using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Xml.Linq;
@@ -30,6 +30,10 @@ namespace PrtpIF
 		#endregion event
 
 		#region fields
+		/// <summary>テンプレートが見つからない</summary>
+		private const int TEMPLATE_NOT_FOUND = 0x00006001;
+		/// <summary>出力先が空、または見つからない</summary>
+		private const int OUTPUT_NOT_FOUND = 0x00006002;
 		private string m_lang = null;
 		private IPrtpTemplateManager m_templateManager = null;
 		private int m_hr = HRESULT.S_OK;
@@ -153,12 +157,12 @@ namespace PrtpIF
 			IPrtpTemplate template = (null == m_templateManager) ? null : m_templateManager.GetTemplate(templateID);
 			if (null == template)
 			{
-				RaiseError(make, 0x00006001);
+				RaiseError(make, TEMPLATE_NOT_FOUND);
 				return;
 			}
 			if (String.IsNullOrEmpty(outputDir) || !Directory.Exists(outputDir))
 			{
-				RaiseError(make, 0x00006002);
+				RaiseError(make, OUTPUT_NOT_FOUND);
 				return;
 			}
 			string name = DateTime.Now.ToString("yyyyMMddHHmmss");
@@ -214,7 +218,7 @@ namespace PrtpIF
 			MakeProcessWatcher watcher = new MakeProcessWatcher();
 			watcher.TotalTime = (int)ProgressDataStore.GetEstimateTime(list, list.Length);
 			watcher.ProcessWatch.Start();
-			if (null != ProgressStart)
+			if (!make.IsStopped && null != ProgressStart)
 			{
 				ProgressStart(this, EventArgs.Empty);
 			}
