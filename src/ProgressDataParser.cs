@@ -34,8 +34,7 @@ namespace PrtpIF
         {
             Parse();
             if(materialDictonary.Count > 0 ){
-                var predictData = _data.Descendants(SHAKE_PREDICT_NAME).FirstOrDefault();
-                var predictTime = getPredictTime(predictData, materialDictonary);
+                var predictTime = getPredictTimeLocked(SHAKE_PREDICT_NAME, materialDictonary);
                 if (predictTime > 0)
                 {
                     return (int)Math.Round(predictTime, 0);
@@ -48,8 +47,7 @@ namespace PrtpIF
         {
             if (materialDictonary.Count > 0)
             {
-                var predictData = _data.Descendants(TRANSLATE_PREDICT_NAME).FirstOrDefault();
-                var predictTime = getPredictTime(predictData, materialDictonary);
+                var predictTime = getPredictTimeLocked(TRANSLATE_PREDICT_NAME, materialDictonary);
                 if (predictTime > 0)
                 {
                     return (int)Math.Round(predictTime, 0);
@@ -63,8 +61,7 @@ namespace PrtpIF
             var coeTime = DEFAULT_FRAMECUT_COE_TIME;
             if (materialDictonary.Count > 0)
             {
-                var predictData = _data.Descendants(FRAMECUT_PREDICT_NAME).FirstOrDefault();
-                var predictTime = getPredictTime(predictData, materialDictonary);
+                var predictTime = getPredictTimeLocked(FRAMECUT_PREDICT_NAME, materialDictonary);
                 if (predictTime > 0)
                 {
                     return (int)Math.Round(predictTime, 0);
@@ -107,6 +104,17 @@ namespace PrtpIF
             return -1;
         }
 
+        /// <summary>
+        /// 解析スレッドの書き換え(reflectParsedData)と排他して予測データを探し、予測時間を読む
+        /// </summary>
+        private double getPredictTimeLocked(string predictName, Dictionary<string, int> materialDictonary)
+        {
+            lock (ProgressDataStore.Instance)
+            {
+                return getPredictTime(_data.Descendants(predictName).FirstOrDefault(), materialDictonary);
+            }
+        }
+
         private double getPredictTime(XElement predictData, Dictionary<string, int> materialDictonary)
         {
             if (predictData == null || predictData.Nodes().Count() == 0)
@@ -138,13 +146,13 @@ namespace PrtpIF
                     sw.Start();
                     var shakeGroup = pickupTypeDictionary(_data.Descendants("Shake"));
                     var shakeCoeTimeDictionary = parse(shakeGroup);
-                    reflectParsedData(shakeCoeTimeDictionary, SHAKE_PREDICT_NAME);
+                    reflectParsedDataLocked(shakeCoeTimeDictionary, SHAKE_PREDICT_NAME);
                     var frameCutGroup = pickupTypeDictionary(_data.Descendants("FrameCut"));
                     var fameCutCoeTimeDictionary = parse(frameCutGroup);
-                    reflectParsedData(fameCutCoeTimeDictionary, FRAMECUT_PREDICT_NAME);
+                    reflectParsedDataLocked(fameCutCoeTimeDictionary, FRAMECUT_PREDICT_NAME);
                     var translateGroup = pickupTypeDictionary(_data.Descendants("Translate"));
                     var translateCoeTimeDictionary = parse(translateGroup);
-                    reflectParsedData(translateCoeTimeDictionary, TRANSLATE_PREDICT_NAME);
+                    reflectParsedDataLocked(translateCoeTimeDictionary, TRANSLATE_PREDICT_NAME);
                     sw.Stop();
                     writeOut(shakeCoeTimeDictionary, "Shake");
                     writeOut(fameCutCoeTimeDictionary, "FrameCut");
@@ -221,6 +229,17 @@ namespace PrtpIF
             sw.Close();
         }
 
+        /// <summary>
+        /// 予測時間の読み出しとProgressDataStoreの保存(同じファイル)と排他して解析結果を反映する
+        /// </summary>
+        private void reflectParsedDataLocked(Dictionary<IEnumerable<string>, int[][]> parsedData, string elementName)
+        {
+            lock (ProgressDataStore.Instance)
+            {
+                reflectParsedData(parsedData, elementName);
+            }
+        }
+
         private void reflectParsedData(Dictionary<IEnumerable<string>, int[][]> parsedData, string elementName)
         {
             Dictionary<string, List<int>> elements = new Dictionary<string, List<int>>();
@@ -266,11 +285,7 @@ namespace PrtpIF
                 }
                 targetData.Add(new XElement("Material", new XAttribute("type", element.Key), new XAttribute(PREDICT_TIME, (int)element.Value.Average())));
             }
-            // 制作スレッド(ProgressDataStore.Add*)も同じファイルに書くので排他する
-            lock (ProgressDataStore.Instance)
-            {
-                _data.Save(ProgressDataStore.Instance.DataPath);
-            }
+            _data.Save(ProgressDataStore.Instance.DataPath);
         }
 
         private void writeOut(Dictionary<IEnumerable<string>, int[][]> data, string filename)

@@ -243,10 +243,10 @@ namespace PrtpIF
                     new XAttribute(COUNT_ATTRIBUTE, group.Count())));
             }
 
-            Instance._storedData.Add(element);
-            // 解析スレッド(ProgressDataParser)も同じファイルに書くので排他する
+            // 解析スレッド(ProgressDataParser)も同じデータとファイルを書き換えるので排他する
             lock (Instance)
             {
+                Instance._storedData.Add(element);
                 Instance._storedData.Save(_self._dataPath);
             }
         }
@@ -282,10 +282,10 @@ namespace PrtpIF
                     new XAttribute(TYPE_ATTRIBUTE, ".jpg"),
                     new XAttribute(COUNT_ATTRIBUTE, frames)));
 
-            Instance._storedData.Add(element);
-            // 解析スレッド(ProgressDataParser)も同じファイルに書くので排他する
+            // 解析スレッド(ProgressDataParser)も同じデータとファイルを書き換えるので排他する
             lock (Instance)
             {
+                Instance._storedData.Add(element);
                 Instance._storedData.Save(_self._dataPath);
             }
         }
@@ -318,10 +318,10 @@ namespace PrtpIF
                     new XAttribute(TYPE_ATTRIBUTE, group.Key),
                     new XAttribute(COUNT_ATTRIBUTE, group.Descendants().Count())));
             }
-            Instance._storedData.Add(saveElement);
-            // 解析スレッド(ProgressDataParser)も同じファイルに書くので排他する
+            // 解析スレッド(ProgressDataParser)も同じデータとファイルを書き換えるので排他する
             lock (Instance)
             {
+                Instance._storedData.Add(saveElement);
                 Instance._storedData.Save(_self._dataPath);
             }
         }
