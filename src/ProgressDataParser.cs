@@ -367,10 +367,10 @@ namespace PrtpIF
                     var coeAnswer = new List<int[]>();
                     foreach (var pList in perumuteList)
                     {
-                        var localCoeTimeList = new List<int[]>();
+                        var localCoeTimeList = new List<double[]>();
                         foreach (int index in pList)
                         {
-                            var copied = new int[coeTimeList[0].Length];
+                            var copied = new double[coeTimeList[0].Length];
                             coeTimeList[index].CopyTo(copied, 0);
                             localCoeTimeList.Add(copied);
                         }
@@ -417,13 +417,13 @@ namespace PrtpIF
             return sampleArray;
         }
 
-        private int[] gaussElimination(int[][] matrix)
+        private int[] gaussElimination(double[][] matrix)
         {
             for (int rowIndex = 0; rowIndex < matrix.GetLongLength(0); rowIndex++)
             {
                 int pivotRow = rowIndex;
                 int pivotColumn = rowIndex;
-                int pivotElement = matrix[pivotRow][pivotColumn];
+                double pivotElement = matrix[pivotRow][pivotColumn];
                 if (pivotElement == 0)
                 {
                     return null;
@@ -436,7 +436,7 @@ namespace PrtpIF
                 {
                     if (excludePivotRow != pivotRow)
                     {
-                        int beginToPivotElement = matrix[excludePivotRow][pivotColumn];
+                        double beginToPivotElement = matrix[excludePivotRow][pivotColumn];
                         for (int co = 0; co < matrix[0].Length; co++)
                         {
                             matrix[excludePivotRow][co] -= matrix[pivotRow][co] * beginToPivotElement;
@@ -444,7 +444,7 @@ namespace PrtpIF
                     }
                 }
             }
-            return matrix.Select(o => o.Last()).ToArray();
+            return matrix.Select(o => (int)Math.Round(o.Last())).ToArray();
         }
     }
 }

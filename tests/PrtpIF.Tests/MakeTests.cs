@@ -114,20 +114,25 @@ namespace PrtpIF.Tests
 		[Fact]
 		public void ProgressDataParser_PredictsShakeTimeFromStoredRecords()
 		{
-			// time = 1000 + 500 * count
+			// time = 1000 + 500 * jpg + 2000 * mp4
 			XElement stored = new XElement(ProgressDataStore.ELEMENT_NAME,
 				new[] { 2, 4, 6 }.Select(count => new XElement("Shake", new XAttribute("time", 1000 + 500 * count),
-					new XElement("Material", new XAttribute("type", ".jpg"), new XAttribute("count", count)))));
+					new XElement("Material", new XAttribute("type", ".jpg"), new XAttribute("count", count)))),
+				new[] { new[] { 1, 1 }, new[] { 3, 2 }, new[] { 2, 3 } }.Select(count => new XElement("Shake", new XAttribute("time", 1000 + 500 * count[0] + 2000 * count[1]),
+					new XElement("Material", new XAttribute("type", ".jpg"), new XAttribute("count", count[0])),
+					new XElement("Material", new XAttribute("type", ".mp4"), new XAttribute("count", count[1])))));
 			ProgressDataParser parser = new ProgressDataParser(stored);
 			Dictionary<string, int> materials = new Dictionary<string, int> { { ".jpg", 10 } };
 			parser.GetShakeTime(materials);
 
 			// 解析はスレッドプールで動く
-			for (int i = 0; i < 100 && stored.Descendants("ShakePredict").Elements().Count() < 2; i++)
+			for (int i = 0; i < 100 && stored.Descendants("ShakePredict").Elements().Count() < 3; i++)
 			{
 				Thread.Sleep(100);
 			}
 			Assert.Equal(1000 + (int)(500 * 10 * 1.3), parser.GetShakeTime(materials));
+			// 2種類の素材は、割り切れない行を含む連立方程式を解いて予測する
+			Assert.Equal(1000 + (int)(500 * 10 * 1.3) + (int)(2000 * 2 * 1.3), parser.GetShakeTime(new Dictionary<string, int> { { ".jpg", 10 }, { ".mp4", 2 } }));
 		}
 	}
 }
