@@ -232,7 +232,7 @@ namespace PrtpIF
                 {
                     _modeManager = new ModeManager();
                     _modeManager.Detected += new ModeManager.DetectedEventHandler(
-                        (index, canAnimation) => { m_callback.Detected(index, canAnimation); });
+                        (index, canAnimation) => { if (m_callback != null) m_callback.Detected(index, canAnimation); });
                 }
                 return _modeManager;
             }

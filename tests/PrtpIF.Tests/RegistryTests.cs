@@ -48,6 +48,8 @@ namespace PrtpIF.Tests
 			Set("Animation", 1);
 			Recorder recorder = new Recorder();
 			IPrtpManager manager = new PrtpManager();
+			// コールバック設定前の判定は通知しない
+			manager.ModeDetection();
 			manager.SetCallback(recorder);
 			manager.ModeDetection();
 			manager.AnimationDetection();
