@@ -41,7 +41,7 @@ namespace PrtpIF
 
 				m_listener.Start();
 				var code = PbeKicker.PbeKicker.Run(m_param.PlayListStream, this, out vmpList); // Call Kicker
-				m_listener.Stop();
+				m_listener?.Stop();
 
 				if ((int)(PbeKickerErrorCode.Success) == code)
 				{	// 成功
@@ -63,7 +63,7 @@ namespace PrtpIF
 		protected override void CancelCore()
 		{
 			m_Cancel = true;
-			m_listener.Stop();
+			m_listener?.Stop();
 			if (m_Cancel == true 
 				&& m_param != null
 				&& !File.Exists(m_param.BgmPath))
@@ -83,24 +83,24 @@ namespace PrtpIF
 			{
 				case EventState.E_ERROR:
 					OnError(new MakeErrorEventArgs(pParam.ErrorCode));
-					m_listener.Stop();
+					m_listener?.Stop();
 					break;
 				case EventState.E_WAIT_START:
-					m_listener.Reset();					
-                    m_listener.Wait();
+					m_listener?.Reset();					
+                    m_listener?.Wait();
 					break;
 				case EventState.E_WAIT_END:
-					m_listener.Stop();
+					m_listener?.Stop();
 					break;
 				case EventState.E_PROGRESS:
 					{
-						m_listener.Reset();
+						m_listener?.Reset();
 						int elapse = (int)m_param.ProcessWatch.ProcessWatch.ElapsedMilliseconds;
 						int estTime = (int)pParam.TotalTime;
 						m_param.ProcessWatch.TotalTime = estTime;
 						m_param.ProcessWatch.ElapsedTime = elapse <= estTime ? elapse : estTime;
 						OnTick(new MakeTickEventArgs(elapse, estTime));
-                        m_listener.Wait();
+                        m_listener?.Wait();
 					}
 					break;
 				default:

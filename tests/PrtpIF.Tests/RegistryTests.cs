@@ -1,7 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Text;
 using System.Threading;
+using System.Xml.Linq;
 using Microsoft.Win32;
 using PrtpIF;
 using Xunit;
@@ -71,6 +74,33 @@ namespace PrtpIF.Tests
 			listener.Reset();
 			listener.Wait();
 			Assert.True(timedOut.WaitOne(10000));
+		}
+
+		[Fact]
+		public void PbeKicker_TimeOutPassesDuringTheRun_EndsWithTheKickersResult()
+		{
+			Set("TimeOut", 0);
+			string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"))).FullName;
+			string[] files = new[] { "a.jpg", "b.jpg", "bgm.wav" }.Select(o => Path.Combine(dir, o)).ToArray();
+			foreach (string file in files)
+			{
+				File.WriteAllBytes(file, new byte[0]);
+			}
+			new XElement("Template", new XAttribute("TemplateID", 1), new XAttribute("Duration", 60000)).Save(Path.Combine(dir, "template.xml"));
+			XElement playList = new XElement("PrtpPlaylist", new XAttribute("TargetTemplate", dir), new XAttribute("OutputPath", Path.Combine(dir, "a.vmp")),
+				new XAttribute("language", "en-US"), new XAttribute("makeType", 0), new XAttribute("orderType", 0), new XAttribute("durationType", 0),
+				new XElement("Material", new XAttribute("Path", files[0])), new XElement("Material", new XAttribute("Path", files[1])),
+				new XElement("BGM", new XAttribute("Path", files[2])));
+			IMoudleLauncher launcher = MoudleLauncherFactory.Create(LauncherEnum.PbeKicker,
+				new LauncherParamter(String.Empty, files[2], new MemoryStream(Encoding.UTF8.GetBytes(playList.ToString())), new MakeProcessWatcher()));
+			int errors = 0;
+			launcher.SetErrorHandler((sender, e) => errors++);
+			// 2回目のTickの間に、1回目の後のタイムアウトでPbeKickerが強制終了される
+			launcher.SetTickHandler((sender, e) => Thread.Sleep(300));
+
+			Assert.NotNull(launcher.Launch(true));
+			Assert.Equal(0, errors);
+			Directory.Delete(dir, true);
 		}
 	}
 }
