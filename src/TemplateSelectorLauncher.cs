@@ -17,12 +17,10 @@ namespace PrtpIF
 		protected override ILauncherResault LaunchCore(bool IsWaitFor)
 		{
 			// 動作主体
-			IPrtpTemplateManager manager = null;
-			manager = PrtpTemplateManagerFactory.CreateInstance();
+			IPrtpTemplateManager manager = PrtpTemplateManagerFactory.CreateInstance();
 			manager.LoadGuideline();
-			int templateId = manager.SearchTemplate(m_param.Lang);
-			ILauncherResault result = new LauncherResault(manager, templateId);
-			return result;
+			int hr = manager.SearchTemplate(m_param.Lang);
+			return new LauncherResault(manager, hr);
 		}
 	}
 }
