@@ -42,7 +42,7 @@ namespace PrtpIF
             }
             catch (Exception)
             {
-                this.OnError(new MakeErrorEventArgs(24576));
+                this.OnError(new MakeErrorEventArgs((int)PrtpErrorKind.E_UNKNOWN));
             }
 
             if(hr != HRESULT.S_OK)
@@ -50,8 +50,7 @@ namespace PrtpIF
                 this.OnError(new MakeErrorEventArgs(hr));
             }
 
-            ILauncherResault resault = new LauncherResault( IsFrameCutExe);
-            return resault;
+            return new LauncherResault( IsFrameCutExe);
         }
 
     }
