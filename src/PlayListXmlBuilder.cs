@@ -137,7 +137,6 @@ namespace PrtpIF
 				stream = null;
 				return;
 			}
-			int size = Encoding.UTF8.GetByteCount(m_doc.InnerXml);
 			byte[] buffer = Encoding.UTF8.GetBytes(m_doc.InnerXml);
 			stream = new MemoryStream(buffer);
 		}
