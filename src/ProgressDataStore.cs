@@ -152,18 +152,18 @@ namespace PrtpIF
             string dataFolder = _basePath;
 
             //Media Galleryフォルダのパス
-            string sonyFolder = System.IO.Path.GetDirectoryName(dataFolder);
+            string mediaFolder = System.IO.Path.GetDirectoryName(dataFolder);
             //AppData内のSONYフォルダのパス
-            string mediaFolder = System.IO.Path.GetDirectoryName(sonyFolder);
-
-            if (!System.IO.Directory.Exists(mediaFolder))
-            {
-                System.IO.Directory.CreateDirectory(mediaFolder);
-            }
+            string sonyFolder = System.IO.Path.GetDirectoryName(mediaFolder);
 
             if (!System.IO.Directory.Exists(sonyFolder))
             {
                 System.IO.Directory.CreateDirectory(sonyFolder);
+            }
+
+            if (!System.IO.Directory.Exists(mediaFolder))
+            {
+                System.IO.Directory.CreateDirectory(mediaFolder);
             }
 
             if (!System.IO.Directory.Exists(dataFolder))
