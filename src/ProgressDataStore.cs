@@ -93,7 +93,7 @@ namespace PrtpIF
         #endregion
 
         /// <summary>
-        /// PELVOVAN Media用アプリケーションデータフォルダ
+        /// Media Gallery用アプリケーションデータフォルダ
         /// </summary>
         public string BasePath { get { return _basePath; } }
 
@@ -143,7 +143,7 @@ namespace PrtpIF
         }
 
         /// <summary>
-        /// PELVOVAN Media用データフォルダを作成
+        /// Media Gallery用データフォルダを作成
         /// </summary>
         private void checkFolder()
         {
