@@ -7,7 +7,7 @@ using PrtpIF;
 namespace PrtpExample
 {
 	/// <summary>
-	/// ホストアプリの代わりにPrtpManagerの各ジョブを実行する例
+	/// ホストアプリの代わりにPrtpManagerの各機能を呼び出す例
 	/// </summary>
 	internal class Program : IPrtpCallBack
 	{

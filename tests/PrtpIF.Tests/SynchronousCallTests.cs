@@ -7,7 +7,7 @@ namespace PrtpIF.Tests
 	/// <summary>
 	/// テンプレート、タイトル、prtp、エディション
 	/// </summary>
-	public class SynchronousJobTests
+	public class SynchronousCallTests
 	{
 		[Fact]
 		public void TemplateCatalogue_ListsTheLanguagesTemplatesAndTheirProperties()
